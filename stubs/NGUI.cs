@@ -40,16 +40,18 @@ public class UITweener : MonoBehaviour
 	}
 }
 
-public class TweenPosition : UITweener
+// From and to on a transform vector; Begin reuses or adds the tween and plays it from where it is.
+public class TweenVector<T> : UITweener where T : TweenVector<T>
 {
 	public Vector3 from, to;
-	protected override void Sample() { transform.localPosition = from + (to - from) * tweenFactor; }
+	protected virtual Vector3 value { get; set; }
+	protected override void Sample() { value = from + (to - from) * tweenFactor; }
 
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+	public static T Begin(GameObject go, float duration, Vector3 target)
 	{
-		TweenPosition tween = go.GetComponent<TweenPosition>() ?? go.AddComponent<TweenPosition>();
-		tween.from = go.transform.localPosition;
-		tween.to = pos;
+		T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
+		tween.from = tween.value;
+		tween.to = target;
 		tween.duration = duration;
 		tween.tweenFactor = 0;
 		tween.PlayForward();
@@ -57,21 +59,14 @@ public class TweenPosition : UITweener
 	}
 }
 
-public class TweenScale : UITweener
+public class TweenPosition : TweenVector<TweenPosition>
 {
-	public Vector3 from, to;
-	protected override void Sample() { transform.localScale = from + (to - from) * tweenFactor; }
+	protected override Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+}
 
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale tween = go.GetComponent<TweenScale>() ?? go.AddComponent<TweenScale>();
-		tween.from = go.transform.localScale;
-		tween.to = scale;
-		tween.duration = duration;
-		tween.tweenFactor = 0;
-		tween.PlayForward();
-		return tween;
-	}
+public class TweenScale : TweenVector<TweenScale>
+{
+	protected override Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 }
 
 public class UILabel : MonoBehaviour
