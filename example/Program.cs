@@ -12,6 +12,11 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
+		if (args.Length < (args.Length > 0 && args[0] == "make" ? 3 : 2))
+		{
+			Console.WriteLine("usage: decorate LEVEL | make LEVEL FLAVOR");
+			return;
+		}
 		Load(args);
 		for (string line; (line = Console.ReadLine()) != null; )
 		{
