@@ -19,7 +19,7 @@ public class CutCake : MonoBehaviour {
 		if(!DecorationManager._instance.popupOn && !CrossPromo.presentcrossPromo && !RateMe.rateMeOn)
 		{
 			audio.Play();
-			StopCoroutine(DecorationManager._instance.MouthBack());
+			DecorationManager._instance.StopCoroutine("MouthBack");
 			myRenderer.enabled=true;
 			// Disabling the colliders makes each slice respond to only one tap.
 			collider2D.enabled=false;
@@ -38,7 +38,7 @@ public class CutCake : MonoBehaviour {
 			{
 				DecorationManager._instance.closeMouth.SetActive(false);
 				DecorationManager._instance.openMouth.SetActive(true);
-				StartCoroutine(DecorationManager._instance.MouthBack());
+				DecorationManager._instance.StartCoroutine("MouthBack");
 			}
 			
 			

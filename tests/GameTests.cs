@@ -161,7 +161,9 @@ public class GameTests
 		Assert.False(slice.collider2D.enabled || slice.toBeDeactiveatedAlong[0].collider2D.enabled);
 		Assert.Equal(1, slice.audio.plays);
 		Assert.True(D.openMouth.activeSelf);
-		Run("wait 0.5");
+		Run("wait 0.3", "tap slice[2]", "wait 0.3");
+		Assert.True(D.openMouth.activeSelf);
+		Run("wait 0.2");
 		Assert.True(D.closeMouth.activeSelf);
 		Assert.False(D.openMouth.activeSelf);
 		Play("decorate 4", "wait 3", "press next CompletedDecoration", "wait 4", "tap slice[2]");

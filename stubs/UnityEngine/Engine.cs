@@ -118,9 +118,9 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 
-		internal void Send(string message)
+		internal object Send(string message)
 		{
-			GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
+			return GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
 		}
 
 		internal void Toggle(bool on)
@@ -140,6 +140,8 @@ namespace UnityEngine
 		public void CancelInvoke(string method) { FrameLoop.Cancel(this, method, null); }
 		public void StartCoroutine(IEnumerator routine) { FrameLoop.Resume(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { FrameLoop.Cancel(this, null, routine); }
+		public void StartCoroutine(string method) { FrameLoop.Resume(this, (IEnumerator)Send(method), method); }
+		public void StopCoroutine(string method) { FrameLoop.Cancel(this, method, null, true); }
 	}
 
 	// Plays frames of Time.deltaTime: Start where due, Update, due Invokes, coroutines and clip
@@ -157,16 +159,16 @@ namespace UnityEngine
 			timers.Add(new Timer { owner = owner, at = time + delay, method = method, run = run });
 		}
 
-		internal static void Cancel(Component owner, string method, IEnumerator routine)
+		internal static void Cancel(Component owner, string method, IEnumerator routine, bool named = false)
 		{
-			timers.RemoveAll(t => t.owner == owner && t.method == method && t.routine == routine);
+			timers.RemoveAll(t => t.owner == owner && t.method == method && (named ? t.routine != null : t.routine == routine));
 		}
 
-		internal static void Resume(Component owner, IEnumerator routine)
+		internal static void Resume(Component owner, IEnumerator routine, string method = null)
 		{
 			if (!routine.MoveNext()) return;
 			WaitForSeconds wait = routine.Current as WaitForSeconds;
-			timers.Add(new Timer { owner = owner, routine = routine, at = time + (wait != null ? wait.seconds : Time.deltaTime) });
+			timers.Add(new Timer { owner = owner, routine = routine, method = method, at = time + (wait != null ? wait.seconds : Time.deltaTime) });
 		}
 
 		public static void Play(float seconds)
@@ -183,7 +185,7 @@ namespace UnityEngine
 			foreach (Timer t in timers.ToArray())
 				if (t.at <= time + Time.deltaTime + 1e-4 && timers.Remove(t) && t.owner && (t.routine == null || t.owner.gameObject.activeInHierarchy))
 				{
-					if (t.routine != null) Resume(t.owner, t.routine);
+					if (t.routine != null) Resume(t.owner, t.routine, t.method);
 					else t.run();
 				}
 			Each("LateUpdate");
