@@ -137,11 +137,10 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string method, float time) { FrameLoop.At(this, time, method, () => Send(method)); }
-		public void CancelInvoke(string method) { FrameLoop.Cancel(this, method, null); }
+		public void CancelInvoke(string method) { FrameLoop.Cancel(this, method, false); }
 		public void StartCoroutine(IEnumerator routine) { FrameLoop.Resume(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { FrameLoop.Cancel(this, null, routine); }
 		public void StartCoroutine(string method) { FrameLoop.Resume(this, (IEnumerator)Send(method), method); }
-		public void StopCoroutine(string method) { FrameLoop.Cancel(this, method, null, true); }
+		public void StopCoroutine(string method) { FrameLoop.Cancel(this, method, true); }
 	}
 
 	// Plays frames of Time.deltaTime: Start where due, Update, due Invokes, coroutines and clip
@@ -159,9 +158,9 @@ namespace UnityEngine
 			timers.Add(new Timer { owner = owner, at = time + delay, method = method, run = run });
 		}
 
-		internal static void Cancel(Component owner, string method, IEnumerator routine, bool named = false)
+		internal static void Cancel(Component owner, string method, bool coroutine)
 		{
-			timers.RemoveAll(t => t.owner == owner && t.method == method && (named ? t.routine != null : t.routine == routine));
+			timers.RemoveAll(t => t.owner == owner && t.method == method && (t.routine != null) == coroutine);
 		}
 
 		internal static void Resume(Component owner, IEnumerator routine, string method = null)
