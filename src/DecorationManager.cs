@@ -188,10 +188,10 @@ public class DecorationManager : MonoBehaviour {
 			}
 			// Candy buttons are named "row-col", both 1-based, with four candies per row. For
 			// example "2-3" gives (2-1)*4 + (3-1) = 6.
-			string[] myCandies = UIEventTrigger.current.name.Split('-');
-			int myCandies1 = int.Parse (myCandies[0]);
-			int myCandies2 = int.Parse (myCandies[1]);
-			int candyIndex = (myCandies1-1)*4 + (myCandies2-1);
+			string[] rowAndColumn = UIEventTrigger.current.name.Split('-');
+			int candyRow = int.Parse (rowAndColumn[0]);
+			int candyColumn = int.Parse (rowAndColumn[1]);
+			int candyIndex = (candyRow-1)*4 + (candyColumn-1);
 			GameObject getCandy = (GameObject)Instantiate(candiesPrefab);
 			getCandy.transform.parent = candiesSprite.transform.parent;
 			getCandy.GetComponent<SpriteRenderer>().sprite = candiesImages[candyIndex];
